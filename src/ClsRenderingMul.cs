@@ -205,9 +205,9 @@ namespace XmlToExcel
                 NewRng = WsPBID.Range["A5", "S" + (4 + iPartBIDNo)];
                 NewRng.Value2 = lstPartBID;
 
-                // The whole 100000-row block goes to the sheet in one assignment, so each Multi
-                // sheet is filled in a single call.
-                NewRngIDMult = WsPBIDMul.Range["A5", "AB" + 100005];
+                // A5:AB100004 is exactly 100000 rows by 28 columns, so the whole block goes to the
+                // sheet in one assignment.
+                NewRngIDMult = WsPBIDMul.Range["A5", "AB" + 100004];
                 NewRngIDMult.Value2 = lstPartBIDMulti;
 
                 NewRngLD = WsPBLD.Range["A5", "S" + (4 + iPartBLDNo)];
@@ -255,7 +255,8 @@ namespace XmlToExcel
                     // Closing without saving leaves the template on disk unchanged on both the
                     // success path and the error path.
                     wb.Close(false, Type.Missing, Type.Missing);
-                    Marshal.ReleaseComObject(wb);
+                    if (Marshal.IsComObject(wb))
+                        Marshal.ReleaseComObject(wb);
                     wb = null;
                 }
                 if (excelApp != null)
@@ -266,7 +267,8 @@ namespace XmlToExcel
                 }
                 if (excelApp != null)
                 {
-                    Marshal.ReleaseComObject(excelApp);
+                    if (Marshal.IsComObject(excelApp))
+                        Marshal.ReleaseComObject(excelApp);
                     excelApp = null;
                 }
 
