@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using System.Xml.Linq;
 using System.Diagnostics;
 using System.Xml.Schema;
@@ -59,6 +61,164 @@ namespace XmlToExcel
         }
         #endregion
         #endregion
+
+        /// <summary>
+        /// Opens the template, reads the XML into one row per account, holder and controlling
+        /// person, writes every sheet, and saves next to the source file with the .xlsx extension.
+        /// Errors are shown to the user, not rethrown. Excel is always shut down in the finally
+        /// block.
+        /// </summary>
+        public void XmlToExcelRendering(string XMLfile)
+        {
+            Excel.Application excelApp = null;
+            Excel.Workbook wb = null;
+
+            try
+            {
+                // AppSettings["Path"] must end with a path separator, as for ClsRenderingMul.
+                string strPath = AppDomain.CurrentDomain.BaseDirectory.ToString() + System.Configuration.ConfigurationManager.AppSettings["Path"] + @"1001\FORM16B Rendering.xlsx";
+
+                excelApp = new Excel.Application();
+                wb = excelApp.Workbooks.Open(strPath, 0, false, 5, "", "", true, Excel.XlPlatform.xlWindows, "\t", false, false, 0, true, null, null);
+
+                Excel.Worksheet WsGI = wb.Sheets["GenInfo"] as Excel.Worksheet;
+                Excel.Worksheet WsPA = wb.Sheets["Part A"] as Excel.Worksheet;
+                Excel.Worksheet WsPBA = wb.Sheets["Part B Account"] as Excel.Worksheet;
+                Excel.Worksheet WsPBID = wb.Sheets["PART-B Individual Details"] as Excel.Worksheet;
+                Excel.Worksheet WsPBLD = wb.Sheets["PART-B Legal Entity Details"] as Excel.Worksheet;
+                Excel.Worksheet WsPBCD = wb.Sheets["PART-B Control Person Dtls"] as Excel.Worksheet;
+
+                XDocument xMLDoc = XDocument.Load(XMLfile);
+
+                int iPartB = (from d in xMLDoc.Root.DescendantsAndSelf().Elements() where d.Name.LocalName == "PartBReportDetails" select d).Count();
+                int iIndividualDtls = (from d in xMLDoc.Root.DescendantsAndSelf().Elements() where d.Name.LocalName == "IndividualDtls" select d).Count();
+                int iLegalEntityDtls = (from d in xMLDoc.Root.DescendantsAndSelf().Elements() where d.Name.LocalName == "LegalEntityDtls" select d).Count();
+                int iControlPersonDtls = (from d in xMLDoc.Root.DescendantsAndSelf().Elements() where d.Name.LocalName == "ControlPersonDtls" select d).Count();
+
+                int iPartBNo = 0;
+                int iPartBIDNo = 0;
+                int iPartBLDNo = 0;
+                int iPartBCDNo = 0;
+
+                // The column counts are the widths the readers need: 32 for A:AF, 46 for A:AT, 34
+                // for A:AH and 47 for A:AU. Column 0 of each row holds the report's ReportSlNo.
+                string[,] lstPartBAD = new string[iPartB, 32];
+                string[,] lstPartBID = new string[iIndividualDtls, 46];
+                string[,] lstPartBLD = new string[iLegalEntityDtls, 34];
+                string[,] lstPartBCD = new string[iControlPersonDtls, 47];
+
+                string strAccountSlNo = string.Empty;
+
+                foreach (XElement xele in xMLDoc.Root.Elements())
+                {
+                    switch (xele.Name.LocalName)
+                    {
+                        case "CreationInfo":
+                            CreationInfo(WsGI, xele);
+                            break;
+                        case "Form_Details":
+                            Form_Details(WsGI, xele);
+                            break;
+                        case "PartAStatementDetails":
+                            PartAStatementDetails(WsPA, xele);
+                            break;
+                        case "PartBReportDetails":
+                            foreach (XElement xele1 in xele.Elements())
+                            {
+                                switch (xele1.Name.LocalName)
+                                {
+                                    case "ReportSpec":
+                                        foreach (XElement xele1a in xele1.Elements())
+                                        {
+                                            if (xele1a.Name.LocalName == "ReportSlNo")
+                                            {
+                                                lstPartBAD[iPartBNo, 0] = xele1a.Value;
+                                                strAccountSlNo = xele1a.Value;
+                                            }
+                                            else if (xele1a.Name.LocalName == "OriginalRptSlNo")
+                                            {
+                                                lstPartBAD[iPartBNo, 1] = xele1a.Value;
+                                            }
+                                        }
+                                        break;
+                                    case "AccountDtls":
+                                        PartBAccountDtls(lstPartBAD, iPartBNo, xele1);
+                                        break;
+                                    case "BranchDtls":
+                                        PartBBranchDtls(lstPartBAD, iPartBNo, xele1);
+                                        break;
+                                    case "AccountSummDtls":
+                                        PartBAccountSummDtls(lstPartBAD, iPartBNo, xele1);
+                                        break;
+                                    case "AccountHolder":
+                                        foreach (XElement xele1a in xele1.Elements())
+                                        {
+                                            if (xele1a.Name.LocalName == "IndividualDtls")
+                                            {
+                                                lstPartBID[iPartBIDNo, 0] = strAccountSlNo;
+                                                PartBIndividualDtls(iPartBIDNo, lstPartBID, xele1a);
+                                                iPartBIDNo++;
+                                            }
+                                            else if (xele1a.Name.LocalName == "LegalEntityDtls")
+                                            {
+                                                lstPartBLD[iPartBLDNo, 0] = strAccountSlNo;
+                                                PartBLegalEntityDtls(iPartBLDNo, lstPartBLD, xele1a);
+                                                iPartBLDNo++;
+                                            }
+                                        }
+                                        break;
+                                    case "ControlPersonDtls":
+                                        lstPartBCD[iPartBCDNo, 0] = strAccountSlNo;
+                                        PartBControlPersonDtls(iPartBCDNo, lstPartBCD, xele1);
+                                        iPartBCDNo++;
+                                        break;
+                                }
+                            }
+                            iPartBNo++;
+                            break;
+                    }
+                }
+
+                Excel.Range range = WsPBA.get_Range("A6", "AF" + (5 + iPartBNo));
+                range.Value2 = lstPartBAD;
+                range = WsPBID.get_Range("A5", "AT" + (4 + iPartBIDNo));
+                range.Value2 = lstPartBID;
+                range = WsPBLD.get_Range("A5", "AH" + (4 + iPartBLDNo));
+                range.Value2 = lstPartBLD;
+                range = WsPBCD.get_Range("A5", "AU" + (4 + iPartBCDNo));
+                range.Value2 = lstPartBCD;
+
+                string strXMLPath = XMLfile.Replace(".xml", ".xlsx");
+                if (File.Exists(strXMLPath))
+                    File.Delete(strXMLPath);
+
+                wb.SaveAs(strXMLPath, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Excel.XlSaveAsAccessMode.xlNoChange, Type.Missing, false, Type.Missing, Type.Missing, Type.Missing);
+
+                MessageBox.Show("XML rendered successfully", "Info", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show("Error:- " + ex.Message + " | " + ex.InnerException + " | " + ex.StackTrace, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+            finally
+            {
+                if (wb != null)
+                {
+                    wb.Close(false, Type.Missing, Type.Missing);
+                    if (Marshal.IsComObject(wb))
+                        Marshal.ReleaseComObject(wb);
+                    wb = null;
+                }
+                if (excelApp != null)
+                {
+                    ExcelKiller(excelApp);
+                    if (Marshal.IsComObject(excelApp))
+                        Marshal.ReleaseComObject(excelApp);
+                    excelApp = null;
+                }
+                GC.Collect();
+            }
+        }
 
         /// <summary>
         /// Copies one controlling person's details into row iPartBNo of lstPartBCD. Columns 1–46

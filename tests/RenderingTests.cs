@@ -63,11 +63,17 @@ namespace XmlToExcel.Tests
             return "<PartBReportDetails><ReportSpec><ReportSlNo>" + slNo + "</ReportSlNo></ReportSpec>" + holdersAndPersons + "</PartBReportDetails>";
         }
 
-        [Fact]
-        public void RendersTheExampleIntoAllNineSheets()
+        static string CopyExample()
         {
             string xml = WriteXml("");
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "statement.xml"), xml, true);
+            return xml;
+        }
+
+        [Fact]
+        public void RendersTheExampleIntoAllNineSheets()
+        {
+            string xml = CopyExample();
 
             Assert.Equal(new[] { "Info" }, Run(xml));
 
@@ -149,16 +155,57 @@ namespace XmlToExcel.Tests
             }
         }
 
+        [Fact]
+        public void RendersOneWideRowPerHolderAndControlPersonWithSingle()
+        {
+            string xml = CopyExample();
+
+            Assert.Equal(new[] { "Info" }, Run("-single", xml));
+
+            using (var book = new XLWorkbook(Path.ChangeExtension(xml, ".xlsx")))
+            {
+                Assert.Equal("Example Software Ltd", book.Worksheet("GenInfo").Cell("B4").GetString());
+                Assert.Equal("50000", book.Worksheet("Part B Account").Cell("AF6").GetString());
+                var individual = book.Worksheet("PART-B Individual Details");
+                Assert.Equal(new[] { "1", "Ravindra", "22-12345678", "Two names on record" }, new[] { "A5", "E5", "AR5", "AT5" }.Select(a => individual.Cell(a).GetString()));
+                Assert.Equal("Passive entity", book.Worksheet("PART-B Legal Entity Details").Cell("AH5").GetString());
+                var person = book.Worksheet("PART-B Control Person Dtls");
+                Assert.Equal(new[] { "2", "302-5550199", "Senior managing official" }, new[] { "A5", "AS5", "AU5" }.Select(a => person.Cell(a).GetString()));
+                Assert.True(book.Worksheet("PART-B Individual Details-Mlt").IsEmpty());
+            }
+        }
+
+        [Fact]
+        public void SingleTakesABarePhoneNumberAndAnAddressWithoutType()
+        {
+            const string bare = "<PhoneNo><PhoneNo>12345678</PhoneNo></PhoneNo>";
+            string xml = WriteXml(Report("1",
+                "<AccountHolder><IndividualDtls><Address><City>Pune</City></Address><PrimaryContactNo>" + bare + "</PrimaryContactNo></IndividualDtls>"
+                + "<LegalEntityDtls><OtherContactNo>" + bare + "</OtherContactNo></LegalEntityDtls></AccountHolder>"
+                + "<ControlPersonDtls><CtrlPersonTypeDtl><PrimaryContactNo>" + bare + "</PrimaryContactNo></CtrlPersonTypeDtl></ControlPersonDtls>"));
+
+            Assert.Equal(new[] { "Info" }, Run("-single", xml));
+
+            using (var book = new XLWorkbook(Path.ChangeExtension(xml, ".xlsx")))
+            {
+                Assert.Equal("Pune", book.Worksheet("PART-B Individual Details").Cell("AN5").GetString());
+                Assert.Equal("12345678", book.Worksheet("PART-B Individual Details").Cell("AR5").GetString());
+                Assert.Equal("12345678", book.Worksheet("PART-B Legal Entity Details").Cell("AG5").GetString());
+                Assert.Equal("12345678", book.Worksheet("PART-B Control Person Dtls").Cell("AS5").GetString());
+            }
+        }
+
         [Theory]
-        [InlineData("<Statement><CreationInfo>")]
-        [InlineData(null)]
-        public void ShowsTheErrorBoxAndSavesNothing(string malformed)
+        [InlineData(false, "<Statement><CreationInfo>")]
+        [InlineData(false, null)]
+        [InlineData(true, "<Statement><CreationInfo>")]
+        public void ShowsTheErrorBoxAndSavesNothing(bool single, string malformed)
         {
             string xml = WriteXml(Report("1", "<AccountHolder><IndividualDtls><Address><City>Pune</City></Address></IndividualDtls></AccountHolder>"));
             if (malformed != null)
                 File.WriteAllText(xml, malformed);
 
-            Assert.Equal(new[] { "Error" }, Run(xml));
+            Assert.Equal(new[] { "Error" }, Run(single ? new[] { "-single", xml } : new[] { xml }));
             Assert.False(File.Exists(Path.ChangeExtension(xml, ".xlsx")));
         }
     }
