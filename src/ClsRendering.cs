@@ -188,7 +188,7 @@ namespace XmlToExcel
                 range = WsPBCD.get_Range("A5", "AU" + (4 + iPartBCDNo));
                 range.Value2 = lstPartBCD;
 
-                string strXMLPath = XMLfile.Replace(".xml", ".xlsx");
+                string strXMLPath = Path.ChangeExtension(XMLfile, ".xlsx");
                 if (File.Exists(strXMLPath))
                     File.Delete(strXMLPath);
 

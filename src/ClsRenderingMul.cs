@@ -228,7 +228,7 @@ namespace XmlToExcel
 
                 //Inserting Data
 
-                string strXMLPath = XMLfile.Replace(".xml", ".xlsx");
+                string strXMLPath = Path.ChangeExtension(XMLfile, ".xlsx");
                 // Removing an existing output first means SaveAs does not stop on Excel's
                 // overwrite prompt.
                 if (File.Exists(strXMLPath))

@@ -196,6 +196,21 @@ namespace XmlToExcel.Tests
         }
 
         [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void KeepsTheSourceXmlWhenItsExtensionIsInUpperCase(bool single)
+        {
+            string example = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "statement.xml");
+            string xml = Path.Combine(Path.GetDirectoryName(WriteXml("")), "STATEMENT.XML");
+            File.Copy(example, xml);
+
+            Assert.Equal(new[] { "Info" }, Run(single ? new[] { "-single", xml } : new[] { xml }));
+            Assert.Equal(File.ReadAllText(example), File.ReadAllText(xml));
+            using (var book = new XLWorkbook(Path.ChangeExtension(xml, ".xlsx")))
+                Assert.Equal("Example Software Ltd", book.Worksheet("GenInfo").Cell("B4").GetString());
+        }
+
+        [Theory]
         [InlineData(false, "<Statement><CreationInfo>")]
         [InlineData(false, null)]
         [InlineData(true, "<Statement><CreationInfo>")]
