@@ -179,14 +179,20 @@ namespace XmlToExcel
                     }
                 }
 
+                // A sheet with no rows is left alone, as its range would turn round onto the header
+                // row.
                 Excel.Range range = WsPBA.get_Range("A6", "AF" + (5 + iPartBNo));
-                range.Value2 = lstPartBAD;
+                if (iPartBNo > 0)
+                    range.Value2 = lstPartBAD;
                 range = WsPBID.get_Range("A5", "AT" + (4 + iPartBIDNo));
-                range.Value2 = lstPartBID;
+                if (iPartBIDNo > 0)
+                    range.Value2 = lstPartBID;
                 range = WsPBLD.get_Range("A5", "AH" + (4 + iPartBLDNo));
-                range.Value2 = lstPartBLD;
+                if (iPartBLDNo > 0)
+                    range.Value2 = lstPartBLD;
                 range = WsPBCD.get_Range("A5", "AU" + (4 + iPartBCDNo));
-                range.Value2 = lstPartBCD;
+                if (iPartBCDNo > 0)
+                    range.Value2 = lstPartBCD;
 
                 string strXMLPath = Path.ChangeExtension(XMLfile, ".xlsx");
                 if (File.Exists(strXMLPath))

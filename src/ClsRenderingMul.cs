@@ -195,15 +195,19 @@ namespace XmlToExcel
                 Microsoft.Office.Interop.Excel.Range NewRng, NewRngIDMult, NewRngLDMult, NewRngLD, NewRngCP, NewRngCPDMult;
                 // Rows 1–5 of the template sit above the data. With 3 reports the range is A6:AF8,
                 // matching 32 columns. The range is sized by the rows actually filled rather than
-                // the array length, so only the top rows of the array are written.
+                // the array length, so only the top rows of the array are written. With no rows
+                // the range would turn round onto the header row, so a sheet is written only when
+                // it has rows.
                 NewRng = WsPBA.Range["A6", "AF" + (5 + iPartBNo)];
-                NewRng.Value2 = lstPartBAD;
+                if (iPartBNo > 0)
+                    NewRng.Value2 = lstPartBAD;
 
 
                 // Data starts at row 5. With 2 individual holders the range is A5:S6, matching the
                 // 19 columns of the array.
                 NewRng = WsPBID.Range["A5", "S" + (4 + iPartBIDNo)];
-                NewRng.Value2 = lstPartBID;
+                if (iPartBIDNo > 0)
+                    NewRng.Value2 = lstPartBID;
 
                 // A5:AB100004 is exactly 100000 rows by 28 columns, so the whole block goes to the
                 // sheet in one assignment.
@@ -211,7 +215,8 @@ namespace XmlToExcel
                 NewRngIDMult.Value2 = lstPartBIDMulti;
 
                 NewRngLD = WsPBLD.Range["A5", "S" + (4 + iPartBLDNo)];
-                NewRngLD.Value2 = lstPartBLD;
+                if (iPartBLDNo > 0)
+                    NewRngLD.Value2 = lstPartBLD;
 
                 // A5:P100004 is exactly 100000 rows by 16 columns, the shape of the legal-entity
                 // Multi array.
@@ -219,7 +224,8 @@ namespace XmlToExcel
                 NewRngLDMult.Value2 = lstPartBLDMulti;
 
                 NewRngCP = WsPBCD.Range["A5", "S" + (4 + iPartBCDNo)];
-                NewRngCP.Value2 = lstPartBCD;
+                if (iPartBCDNo > 0)
+                    NewRngCP.Value2 = lstPartBCD;
 
                 // A5:AB100004 is exactly 100000 rows by 28 columns, the shape of the
                 // control-person Multi array.

@@ -211,6 +211,20 @@ namespace XmlToExcel.Tests
         }
 
         [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void LeavesThePartBSheetsEmptyWithoutReportsHoldersOrControlPersons(bool single)
+        {
+            string xml = WriteXml("<CreationInfo><SWVersionNo>1</SWVersionNo></CreationInfo>");
+
+            Assert.Equal(new[] { "Info" }, Run(single ? new[] { "-single", xml } : new[] { xml }));
+
+            using (var book = new XLWorkbook(Path.ChangeExtension(xml, ".xlsx")))
+                foreach (string sheet in new[] { "Part B Account", "PART-B Individual Details", "PART-B Legal Entity Details", "PART-B Control Person Dtls" })
+                    Assert.True(book.Worksheet(sheet).IsEmpty(), sheet);
+        }
+
+        [Theory]
         [InlineData(false, "<Statement><CreationInfo>")]
         [InlineData(false, null)]
         [InlineData(true, "<Statement><CreationInfo>")]

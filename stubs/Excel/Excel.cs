@@ -90,7 +90,16 @@ namespace Microsoft.Office.Interop.Excel
             this.sheet = sheet;
         }
 
-        public Range this[object Cell1, object Cell2] => new Range(sheet.Range(Cell1 + ":" + Cell2));
+        // As in Excel, the range spans both corners in whichever order they are given.
+        public Range this[object Cell1, object Cell2]
+        {
+            get
+            {
+                IXLAddress first = sheet.Cell((string)Cell1).Address, last = sheet.Cell((string)Cell2).Address;
+                return new Range(sheet.Range(System.Math.Min(first.RowNumber, last.RowNumber), System.Math.Min(first.ColumnNumber, last.ColumnNumber),
+                    System.Math.Max(first.RowNumber, last.RowNumber), System.Math.Max(first.ColumnNumber, last.ColumnNumber)));
+            }
+        }
     }
 
     public class Range
@@ -103,17 +112,17 @@ namespace Microsoft.Office.Interop.Excel
         }
 
         // Writes a string[,] from the range's top-left cell, within the range; null entries leave
-        // their cells as they are.
+        // their cells as they are, and cells of the range beyond the array get #N/A, as in Excel.
         public object Value2
         {
             set
             {
                 string[,] values = (string[,])value;
-                int rows = System.Math.Min(values.GetLength(0), cells.RowCount());
-                int columns = System.Math.Min(values.GetLength(1), cells.ColumnCount());
-                for (int r = 0; r < rows; r++)
-                    for (int c = 0; c < columns; c++)
-                        if (values[r, c] != null)
+                for (int r = 0; r < cells.RowCount(); r++)
+                    for (int c = 0; c < cells.ColumnCount(); c++)
+                        if (r >= values.GetLength(0) || c >= values.GetLength(1))
+                            cells.Cell(r + 1, c + 1).FormulaA1 = "NA()";
+                        else if (values[r, c] != null)
                             cells.Cell(r + 1, c + 1).Value = values[r, c];
             }
         }
