@@ -370,7 +370,7 @@ namespace XmlToExcel
                                     // separate columns 33–39 of the same row. City, PostCode,
                                     // State and CountryCode follow in 40–43.
                                     case "Address":
-                                        if (xEleCPTD.Attributes().Count() > 0)
+                                        if (xEleCPTD.Attribute("AddressType") != null)
                                             lstPartBCD[iPartBNo, 32] = xEleCPTD.Attribute("AddressType").Value;
                                         foreach (XElement xele in xEleCPTD.Elements())
                                         {

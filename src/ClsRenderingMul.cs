@@ -1401,7 +1401,7 @@ namespace XmlToExcel
                                         // Unlike the individual and legal-entity readers, an
                                         // Address here may lack AddressType. In that case column
                                         // 16 stays empty.
-                                        if (xele1.Attributes().Count() > 0)
+                                        if (xele1.Attribute("AddressType") != null)
                                         lstPartBCDMulti[inCountAddress, 16] = xele1.Attribute("AddressType").Value;
                                         foreach (XElement xele2 in xele1.Elements())
                                         {
