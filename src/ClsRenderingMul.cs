@@ -19,9 +19,9 @@ namespace XmlToExcel
         /// <summary>
         /// These static fields keep their values between calls.
         /// </summary>
-        static int maxCouterMulti = 0;
-        static int maxCouterMultiLegal = 0;
-        static int maxCouterMultiCP = 0;
+        static int maxCounterMulti = 0;
+        static int maxCounterMultiLegal = 0;
+        static int maxCounterMultiCP = 0;
 
         [DllImport("user32.dll")]
         static extern uint GetWindowThreadProcessId(IntPtr hWnd, out uint lpdwProcessId);
@@ -35,9 +35,9 @@ namespace XmlToExcel
         {
             // Reset here because static values would otherwise carry over from an earlier
             // rendering.
-            maxCouterMulti = 0;
-            maxCouterMultiLegal = 0;
-            maxCouterMultiCP = 0;
+            maxCounterMulti = 0;
+            maxCounterMultiLegal = 0;
+            maxCounterMultiCP = 0;
             Microsoft.Office.Interop.Excel.Application excelApp = null;
             Workbook wb = null;
 
@@ -1038,18 +1038,18 @@ namespace XmlToExcel
                 int inCntTIN = 0;
                 int inCountAddress = 0;
 
-                int inCntnameTypeM = 0;
+                int inCntFilledRows = 0;
 
                 // Finds the first free row by counting rows whose column 0 is set. This works
                 // because every write into this array also sets column 0, so filled rows always
                 // form one block from the top. Every call scans all 100000 rows.
-                inCntnameTypeM = Enumerable.Range(0, lstPartBIDMulti.GetLength(0)).Count(i => lstPartBIDMulti[i, 0] != null);
+                inCntFilledRows = Enumerable.Range(0, lstPartBIDMulti.GetLength(0)).Count(i => lstPartBIDMulti[i, 0] != null);
                 // All five counters start on the same free row, so the k-th Name, k-th
                 // Nationality, k-th CountryOfRes, k-th TIN and k-th Address of one holder share a
                 // row. A holder takes as many rows as its largest group. For example, with 7 rows
                 // already used, 2 Names, 1 Nationality and 3 TINs fill rows 7–8, row 7 and rows
                 // 7–9, and the next holder starts at row 10.
-                inCntnameType = inCntTIN = inCntCountryOfRes = inCntNationality = inCountAddress = inCntnameTypeM;
+                inCntnameType = inCntTIN = inCntCountryOfRes = inCntNationality = inCountAddress = inCntFilledRows;
 
                 foreach (XElement xele in XelPartBID.Elements())
                 {
@@ -1205,15 +1205,15 @@ namespace XmlToExcel
                 int inCntTIN = 0;
                 int inCountAddress = 0;
 
-                int inCntTINM = 0;
+                int inCntFilledRows = 0;
 
                 // Same first-free-row rule as the individual sheet: count the rows whose column 0
                 // is set. This depends on every write here also setting column 0.
-                inCntTINM = Enumerable.Range(0, lstPartBLDMulti.GetLength(0)).Count(i => lstPartBLDMulti[i, 0] != null);
+                inCntFilledRows = Enumerable.Range(0, lstPartBLDMulti.GetLength(0)).Count(i => lstPartBLDMulti[i, 0] != null);
                 // CountryOfRes, TIN and Address of one entity start on the same row and run down
                 // side by side. For example, 1 CountryOfRes and 2 TINs starting at row 4 take rows
                 // 4–5, and the next entity starts at row 6.
-                inCountAddress = inCntTIN = inCntCountryOfRes = inCntTINM;
+                inCountAddress = inCntTIN = inCntCountryOfRes = inCntFilledRows;
 
                 foreach (XElement xele in XelPartB.Elements())
                 {
@@ -1308,16 +1308,16 @@ namespace XmlToExcel
                 int inCntTIN = 0;
                 int inCountAddress = 0;
 
-                int inCntnameTypeM = 0;
+                int inCntFilledRows = 0;
 
                 // First free row of the shared control-person array, found the same way as for
                 // individuals. Rows already filled for earlier control persons are never
                 // overwritten.
-                inCntnameTypeM = Enumerable.Range(0, lstPartBCDMulti.GetLength(0)).Count(i => lstPartBCDMulti[i, 0] != null);
+                inCntFilledRows = Enumerable.Range(0, lstPartBCDMulti.GetLength(0)).Count(i => lstPartBCDMulti[i, 0] != null);
                 // Name, Nationality, CountryOfRes, TIN and Address counters start together, so the
                 // entries of one control person line up row by row. The tallest group sets how
                 // many rows the person takes.
-                inCntnameType = inCntTIN = inCntCountryOfRes = inCntNationality = inCountAddress = inCntnameTypeM;
+                inCntnameType = inCntTIN = inCntCountryOfRes = inCntNationality = inCountAddress = inCntFilledRows;
 
 
                 foreach (XElement xele in XelPartB.Elements())
