@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using System.Diagnostics;
-using System.Xml.Schema;
 
 using Excel = Microsoft.Office.Interop.Excel;
 
@@ -76,7 +75,7 @@ namespace XmlToExcel
             try
             {
                 // AppSettings["Path"] must end with a path separator, as for ClsRenderingMul.
-                string strPath = AppDomain.CurrentDomain.BaseDirectory.ToString() + System.Configuration.ConfigurationManager.AppSettings["Path"] + @"1001\FORM16B Rendering.xlsx";
+                string strPath = AppDomain.CurrentDomain.BaseDirectory + System.Configuration.ConfigurationManager.AppSettings["Path"] + @"1001\FORM16B Rendering.xlsx";
 
                 excelApp = new Excel.Application();
                 wb = excelApp.Workbooks.Open(strPath, 0, false, 5, "", "", true, Excel.XlPlatform.xlWindows, "\t", false, false, 0, true, null, null);

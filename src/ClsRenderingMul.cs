@@ -38,16 +38,16 @@ namespace XmlToExcel
             maxCounterMulti = 0;
             maxCounterMultiLegal = 0;
             maxCounterMultiCP = 0;
-            Microsoft.Office.Interop.Excel.Application excelApp = null;
+            Application excelApp = null;
             Workbook wb = null;
 
             try
             {
                 // AppSettings["Path"] is put straight between the base directory and the
                 // template's relative path, so it must end with a path separator.
-                string strPath = AppDomain.CurrentDomain.BaseDirectory.ToString() + System.Configuration.ConfigurationManager.AppSettings["Path"] + @"1001\FORM16B Rendering.xlsx";
+                string strPath = AppDomain.CurrentDomain.BaseDirectory + ConfigurationManager.AppSettings["Path"] + @"1001\FORM16B Rendering.xlsx";
 
-                excelApp = new Microsoft.Office.Interop.Excel.Application();
+                excelApp = new Application();
                 wb = excelApp.Workbooks.Open(strPath, 0, false, 5, "", "", true, XlPlatform.xlWindows, "\t", false, false, 0, true, null, null);
 
                 // Sheet names must match the template exactly. A missing sheet makes the lookup
@@ -192,7 +192,7 @@ namespace XmlToExcel
 
                 //Inserting Data
 
-                Microsoft.Office.Interop.Excel.Range NewRng, NewRngIDMult, NewRngLDMult, NewRngLD, NewRngCP, NewRngCPDMult;
+                Range NewRng, NewRngIDMult, NewRngLDMult, NewRngLD, NewRngCP, NewRngCPDMult;
                 // Rows 1–5 of the template sit above the data. With 3 reports the range is A6:AF8,
                 // matching 32 columns. The range is sized by the rows actually filled rather than
                 // the array length, so only the top rows of the array are written. With no rows
@@ -241,7 +241,7 @@ namespace XmlToExcel
                     File.Delete(strXMLPath);
 
                 // The ninth argument, false, keeps the saved file out of Excel's recent-file list.
-                wb.SaveAs(strXMLPath, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Microsoft.Office.Interop.Excel.XlSaveAsAccessMode.xlNoChange, Type.Missing, false, Type.Missing, Type.Missing, Type.Missing);
+                wb.SaveAs(strXMLPath, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, XlSaveAsAccessMode.xlNoChange, Type.Missing, false, Type.Missing, Type.Missing, Type.Missing);
 
                 MessageBox.Show("XML rendered successfully", "Info", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             }
@@ -910,7 +910,7 @@ namespace XmlToExcel
                     }
                 }
 
-                Microsoft.Office.Interop.Excel.Range NewRng;
+                Range NewRng;
                 // B3:B26 is 24 cells, one per array row.
                 NewRng = WsPA.Range["B3", "B26"];
                 NewRng.Value2 = lstPartA;
@@ -952,7 +952,7 @@ namespace XmlToExcel
                     }
                 }
 
-                Microsoft.Office.Interop.Excel.Range NewRng;
+                Range NewRng;
                 NewRng = WsGI.Range["B12", "B16"];
                 NewRng.Value2 = lstForm_Details;
             }
@@ -993,7 +993,7 @@ namespace XmlToExcel
                     }
                 }
 
-                Microsoft.Office.Interop.Excel.Range NewRng;
+                Range NewRng;
                 NewRng = WsGI.Range["B3", "B7"];
                 NewRng.Value2 = lstCreationInfo;
             }
